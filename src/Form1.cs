@@ -410,7 +410,7 @@ namespace DeepgramApp
                     string serverName = parts[0].Trim();
                     string serverAddress = parts[1].Trim();
 
-                    serverMapping.TryAdd(serverName, serverAddress);
+                    if (!serverMapping.ContainsKey(serverName)) serverMapping.Add(serverName, serverAddress);
                 }
             }
         }
@@ -1198,11 +1198,13 @@ namespace DeepgramApp
 
                 if (cleanedTranscripts == "retry last")
                 {
+                    accumulatedTranscripts.Clear();
                     SendToTcpClient(CreateRetryLastMessage());
                     return;
                 }
                 else if (cleanedTranscripts == "edit last")
                 {
+                    accumulatedTranscripts.Clear();
                     SendToTcpClient(CreateEditLastMessage());
                     return;
                 }
