@@ -27,6 +27,7 @@ namespace DeepgramApp
     public partial class Form1 : Form
     {
         private ConcurrentQueue<byte[]> audioBuffer = new ConcurrentQueue<byte[]>();
+        private ConcurrentQueue<string> unsentMessages = new ConcurrentQueue<string>();
         private DeepgramClient deepgramClient;
         private ILiveTranscriptionClient deepgramLive;
         private WaveInEvent waveIn;
@@ -865,6 +866,12 @@ namespace DeepgramApp
                     {
                         tcpStream = tcpClient.GetStream();
                         SendVAMHandshake();
+
+                        // Send what was held back while the connection was down
+                        while (tcpClient.Connected && unsentMessages.TryDequeue(out string unsentMessage))
+                        {
+                            SendToTcpClient(unsentMessage);
+                        }
                     }
                 }, null);
             }
@@ -951,13 +958,14 @@ namespace DeepgramApp
 
             if (tcpClient == null || !tcpClient.Connected)
             {
+                unsentMessages.Enqueue(jsonString);
                 return;
             }
 
             if (tcpStream == null || !tcpStream.CanWrite)
             {
-
-                return; // Unable to establish a connection, skip sending data
+                unsentMessages.Enqueue(jsonString);
+                return; // Not connected yet: send it once the connection is made
             }
 
             // Send JSON string to the server
@@ -973,11 +981,20 @@ namespace DeepgramApp
                 (byte)jsonLength
             };
 
-            // Send the length of the JSON message first
-            tcpStream.Write(lengthBuffer, 0, lengthBuffer.Length);
+            try
+            {
+                // Send the length of the JSON message first
+                tcpStream.Write(lengthBuffer, 0, lengthBuffer.Length);
 
-            // Send the actual JSON message
-            tcpStream.Write(data, 0, data.Length);
+                // Send the actual JSON message
+                tcpStream.Write(data, 0, data.Length);
+            }
+            catch (IOException)
+            {
+                // The connection dropped: reconnect, and send the message once it is made
+                CloseTcpClient();
+                SendToTcpClient(jsonString);
+            }
         }
 
         private string RemovePunctuation(StringBuilder input)
@@ -1184,7 +1201,7 @@ namespace DeepgramApp
                     resultTextBox.BackColor = Color.White;
                     resultTextBox.AppendText(transcript + " ");
                 }));
-                accumulatedTranscripts.Append(transcript + " ");
+                this.Invoke(new MethodInvoker(() => accumulatedTranscripts.Append(transcript + " ")));
                 //Handle end scenarios
 
                 var cleanedTranscripts = RemovePunctuation(accumulatedTranscripts);
@@ -1242,8 +1259,8 @@ namespace DeepgramApp
             {
                 while (isRecording || !audioBuffer.IsEmpty)
                 {
-                    // Only send while the right mouse button is held down or holding is not required
-                    if (!checkboxListenOnRightClick.Checked || mouseDown)
+                    // Only send while the right mouse button is held down or holding is not required, and what is left after stopping
+                    if (!checkboxListenOnRightClick.Checked || mouseDown || !isRecording)
                     {
                         if (audioBuffer.TryDequeue(out byte[] buffer))
                         {

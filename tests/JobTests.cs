@@ -207,6 +207,14 @@ namespace DeepgramApp.Tests
                 window.Do(() => window.Get<TextBox>("inputTextBox").Text = "");
                 window.Click("sendButton");
                 Assert.Null(server.Next("deepgram_message", 2000));
+
+                // The server drops the connection on a wrong password; the next message goes over a new one.
+                window.Do(() => { window.Get<TextBox>("textBoxPassword").Text = "wrong"; window.Get<TextBox>("inputTextBox").Text = "refused"; });
+                window.Click("sendButton");
+                Assert.Equal("refused", (string)server.Next("deepgram_message")["payload"]);
+                window.Do(() => { window.Get<TextBox>("textBoxPassword").Text = ChatServer.Password; window.Get<TextBox>("inputTextBox").Text = "hello again"; });
+                window.Click("sendButton");
+                Assert.Equal("hello again", (string)server.Next("deepgram_message")["payload"]);
             }
         }
 
