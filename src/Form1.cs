@@ -1200,8 +1200,8 @@ namespace DeepgramApp
                     resultTextBox.ForeColor = Color.Black;
                     resultTextBox.BackColor = Color.White;
                     resultTextBox.AppendText(transcript + " ");
+                    accumulatedTranscripts.Append(transcript + " ");
                 }));
-                this.Invoke(new MethodInvoker(() => accumulatedTranscripts.Append(transcript + " ")));
                 //Handle end scenarios
 
                 var cleanedTranscripts = RemovePunctuation(accumulatedTranscripts);
