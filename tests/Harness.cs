@@ -48,8 +48,10 @@ namespace DeepgramApp.Tests
                 _ = Properties.Settings.Default.Language;
                 Properties.Settings.Default.Reset();
             }
+            // Mono may still list the last test's closed window for a moment.
+            var earlier = Application.OpenForms.OfType<Form1>().ToList();
             Starts.Add(ended.Set);
-            Form = Wait.Until(() => Application.OpenForms.OfType<Form1>().FirstOrDefault(f => f.Visible));
+            Form = Wait.Until(() => Application.OpenForms.OfType<Form1>().FirstOrDefault(f => f.Visible && !earlier.Contains(f)));
         }
 
         public Form1 Form { get; }
