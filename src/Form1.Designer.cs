@@ -34,7 +34,7 @@ namespace DeepgramApp
             sendDelayComboBox = new System.Windows.Forms.ComboBox();
             keywordLabel = new System.Windows.Forms.Label();
             keywordTextBox = new System.Windows.Forms.TextBox();
-            sendWhenLabel = new System.Windows.Forms.Label();
+            personalityLabel = new System.Windows.Forms.Label();
             inputTextBox = new System.Windows.Forms.TextBox();
             sendButton = new System.Windows.Forms.Button();
             panel1.SuspendLayout();
@@ -82,7 +82,7 @@ namespace DeepgramApp
             panel1.Controls.Add(sendDelayComboBox);
             panel1.Controls.Add(keywordLabel);
             panel1.Controls.Add(keywordTextBox);
-            panel1.Controls.Add(sendWhenLabel);
+            panel1.Controls.Add(personalityLabel);
             panel1.Controls.Add(inputTextBox);
             panel1.Controls.Add(sendButton);
             panel1.Location = new System.Drawing.Point(12, 12);
@@ -236,15 +236,15 @@ namespace DeepgramApp
             keywordTextBox.Text = "Jenny";
             keywordTextBox.KeyPress += KeywordTextBox_KeyPress;
             // 
-            // sendWhenLabel
+            // personalityLabel
             // 
-            sendWhenLabel.AutoSize = true;
-            sendWhenLabel.Location = new System.Drawing.Point(22, 154);
-            sendWhenLabel.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
-            sendWhenLabel.Name = "sendWhenLabel";
-            sendWhenLabel.Size = new System.Drawing.Size(107, 15);
-            sendWhenLabel.TabIndex = 23;
-            sendWhenLabel.Text = "Personality Folder: ";
+            personalityLabel.AutoSize = true;
+            personalityLabel.Location = new System.Drawing.Point(22, 154);
+            personalityLabel.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
+            personalityLabel.Name = "personalityLabel";
+            personalityLabel.Size = new System.Drawing.Size(107, 15);
+            personalityLabel.TabIndex = 23;
+            personalityLabel.Text = "Personality Folder: ";
             // 
             // inputTextBox
             // 
@@ -297,6 +297,6 @@ namespace DeepgramApp
         private System.Windows.Forms.ComboBox comboBoxServer;
         private System.Windows.Forms.TextBox inputTextBox;
         private System.Windows.Forms.Button sendButton;
-        private System.Windows.Forms.Label sendWhenLabel;
+        private System.Windows.Forms.Label personalityLabel;
     }
 }
