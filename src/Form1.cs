@@ -49,7 +49,7 @@ namespace DeepgramApp
         private Timer sendTimer;
         private Timer inactivityTimer;
         private string savedKeyword = string.Empty;
-        private const string defaultPersonalities = "Standard";
+        private const string defaultPersonality = "Standard";
 
         public Form1()
         {
@@ -309,7 +309,7 @@ namespace DeepgramApp
 
                 // Populate the ComboBox with directory names
 
-                personalityComboBox.Items.Add(defaultPersonalities); // Add the default personality at the top
+                personalityComboBox.Items.Add(defaultPersonality); // Add the default personality at the top
                 foreach (var directory in directories)
                 {
                     string title = Path.GetFileName(directory);
@@ -330,7 +330,7 @@ namespace DeepgramApp
 
         private async void PersonalityComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (personalityComboBox.SelectedItem.ToString() == defaultPersonalities)
+            if (personalityComboBox.SelectedItem.ToString() == defaultPersonality)
             {
                 return;
             }
