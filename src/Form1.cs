@@ -667,7 +667,7 @@ namespace DeepgramApp
                     // Try to parse the received data as JSON
                     try
                     {
-                        var jsonData = JObject.Parse(data.ToString());
+                        JObject.Parse(data.ToString());
 
                         // If parsing succeeds, return the received data
                         return data.ToString();
@@ -885,7 +885,6 @@ namespace DeepgramApp
         {
             try
             {
-                string directoryPath = GetPersonalitiesFolder();
                 string jsonString = JsonConvert.SerializeObject(new
                 {
                     type = "handshake",
