@@ -13,11 +13,11 @@ using Timer = System.Timers.Timer;
 namespace DeepgramApp.Tests
 {
     [Collection("Program")]
-    public class JobTests
+    public class ListeningAndSendingTests
     {
         private readonly ChatServer server;
 
-        public JobTests(ChatServer server)
+        public ListeningAndSendingTests(ChatServer server)
         {
             this.server = server;
             Sound.Microphones();
