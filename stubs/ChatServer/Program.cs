@@ -5,6 +5,7 @@
 // secret and password. A message with another password gets its connection closed; the first
 // "handshake" of a connection is answered with a password_message, as plain JSON.
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -26,7 +27,17 @@ namespace ChatServer
             while (true)
             {
                 TcpClient client = listener.AcceptTcpClient();
-                new Thread(() => Serve(client, password)).Start();
+                new Thread(() =>
+                {
+                    try
+                    {
+                        Serve(client, password);
+                    }
+                    catch (IOException)
+                    {
+                        // The program went away without closing the connection, with a reply still unread.
+                    }
+                }).Start();
             }
         }
 
